@@ -1,5 +1,5 @@
 using System;
-using TaxusSI.DBManager;
+using TalvaVo.DBManager;
 using System.Data;
 
 namespace LorleVik.GMLParser

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using TaxusSI.DBManager;
+using TalvaVo.DBManager;
 using System.Data;
 
 namespace LorleVik.GMLParser

@@ -1,4 +1,4 @@
-using TaxusSI.DBManager;
+using TalvaVo.DBManager;
 
 namespace LorleVik.GMLParser
 {
