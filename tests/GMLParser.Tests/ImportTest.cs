@@ -120,5 +120,32 @@ namespace GMLParser.Tests
             return Feature("EGB_DzialkaEwidencyjna", key, El("idDzialki", idDzialki), El("poleEwidencyjne", "0.25"),
                 Link("JRG2", landRegisterUnit), string.Concat(more));
         }
+
+        /// <summary>A registry district with one land register unit "jrg" and its parcel "p1".</summary>
+        protected static string OneParcel()
+        {
+            return District("141201_1.0001", "Stara Wieś") + LandRegisterUnit("jrg", "141201_1.0001.G1", "7")
+                + Parcel("p1", "141201_1.0001.1", "jrg");
+        }
+
+        /// <summary>An ownership share (EGB_UdzialWeWlasnosci) of a subject in a land register unit.</summary>
+        protected static string Share(string key, string landRegisterUnit, string subject, string numerator, string denominator)
+        {
+            return Feature("EGB_UdzialWeWlasnosci", key, El("rodzajPrawa", "1"),
+                El("licznikUlamkaOkreslajacegoWartoscUdzialu", numerator), El("mianownikUlamkaOkreslajacegoWartoscUdzialu", denominator),
+                Link("przedmiotUdzialuWlasnosci", landRegisterUnit), Link("podmiotUdzialuWlasnosci", subject));
+        }
+
+        protected static string Person(string key, string surname, string firstName, string status, params string[] more)
+        {
+            return Feature("EGB_OsobaFizyczna", key, El("pierwszyCzlonNazwiska", surname), El("pierwszeImie", firstName),
+                El("status", status), string.Concat(more));
+        }
+
+        protected static string Address(string type, string key, string place, string street, string house, string postCode)
+        {
+            return Feature(type, key, El("miejscowosc", place), El("ulica", street), El("numerPorzadkowy", house),
+                El("kodPocztowy", postCode));
+        }
     }
 }

@@ -664,14 +664,14 @@ namespace LorleVik.GMLParser
                 addressId = getSimpleId(addressId, naturalPersonNode);
 
                 addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
-                // Searches EGB_AdresPodmiotu first and EGB_AdresNieruchomosci last. The second
-                // query repeats the first with the same id, so it can only miss again.
+                // Searches EGB_AdresPodmiotu first, then EGB_AdresZameldowania, and
+                // EGB_AdresNieruchomosci last.
                 if (addressNode == null)
                 {
-                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu", xmlNamespaceManager);
+                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania", xmlNamespaceManager);
                     if (addressNode2 != null)
                     {
-                        addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
+                        addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                         if (addressNode == null)
                         {
                             XmlNode addressNode3 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
