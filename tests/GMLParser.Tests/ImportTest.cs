@@ -136,6 +136,25 @@ namespace GMLParser.Tests
                 Link("przedmiotUdzialuWlasnosci", landRegisterUnit), Link("podmiotUdzialuWlasnosci", subject));
         }
 
+        /// <summary>A holding share (EGB_UdzialWeWladaniu) of a subject in a land register unit.</summary>
+        protected static string Holding(string key, string landRegisterUnit, string subject, string numerator, string denominator)
+        {
+            return Feature("EGB_UdzialWeWladaniu", key, El("rodzajWladania", "2"),
+                El("licznikUlamkaOkreslajacegoWartoscUdzialu", numerator), El("mianownikUlamkaOkreslajacegoWartoscUdzialu", denominator),
+                Link("przedmiotUdzialuWladania", landRegisterUnit), Link("podmiotUdzialuWeWladaniu", subject));
+        }
+
+        protected static string LandUse(string ofu, string ozu, string ozk, string area)
+        {
+            return "<egb:klasouzytek><egb:EGB_Klasouzytek>" + El("OFU", ofu) + El("OZU", ozu) + El("OZK", ozk)
+                + El("powierzchnia", area) + "</egb:EGB_Klasouzytek></egb:klasouzytek>";
+        }
+
+        protected static string Institution(string key, string name, string regon, string status, params string[] more)
+        {
+            return Feature("EGB_Instytucja", key, El("nazwaPelna", name), El("regon", regon), El("status", status), string.Concat(more));
+        }
+
         protected static string Person(string key, string surname, string firstName, string status, params string[] more)
         {
             return Feature("EGB_OsobaFizyczna", key, El("pierwszyCzlonNazwiska", surname), El("pierwszeImie", firstName),
