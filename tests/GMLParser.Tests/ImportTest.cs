@@ -46,13 +46,11 @@ namespace GMLParser.Tests
             Parser(files).ParseFiles();
         }
 
-        /// <summary>The rows of a parameterised SELECT, $1, $2, … taking the values in order.</summary>
-        protected List<object[]> Rows(string sql, params object[] values)
+        /// <summary>The rows of a SELECT, with NULL as null.</summary>
+        protected List<object[]> Rows(string sql)
         {
             using (var command = new NpgsqlCommand(sql, reader))
             {
-                foreach (object value in values)
-                    command.Parameters.Add(new NpgsqlParameter { Value = value });
                 using (var rd = command.ExecuteReader())
                 {
                     var rows = new List<object[]>();
