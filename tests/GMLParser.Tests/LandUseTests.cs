@@ -1,4 +1,5 @@
 using LorleVik.GMLParser;
+using Npgsql;
 using Xunit;
 
 namespace GMLParser.Tests
@@ -24,6 +25,20 @@ namespace GMLParser.Tests
             Assert.Equal(new[] { new object[] { "R-IV", "R-IV", (short)1 }, new object[] { "Ł", "Ł", (short)2 } },
                 Rows("SELECT AREA_USE_CD, AREA_USE_NAME, AREA_USE_NR FROM F_AREA_USE_DIC ORDER BY AREA_USE_NR"));
             Assert.False(Utils.countParcelLandUs);
+        }
+
+        [Fact]
+        public void ALandUseTheDatabaseRefusesLeavesTheConnectionFreeForTheNextImport()
+        {
+            BaseManager.Connection.ExecuteNonQuery("ALTER TABLE F_PARCEL_LAND_USE ADD CHECK (LAND_USE_AREA < 1)");
+            string district = District("141201_1.0001", "Stara Wieś"), unit = LandRegisterUnit("jrg", "141201_1.0001.G1", "7");
+
+            Assert.Throws<PostgresException>(() => Import(Gml("refused", district, unit,
+                Parcel("p1", "141201_1.0001.1", "jrg", LandUse("R", "IV", "IV", "5")))));
+            Import(Gml("accepted", district, unit, Parcel("p1", "141201_1.0001.1", "jrg", LandUse("R", "IV", "IV", "0.5"))));
+
+            Assert.Equal(new[] { new object[] { 1, 1, "R-IV", 0.5f } },
+                Rows("SELECT PARCEL_INT_NUM, SHAPE_NR, AREA_USE_CD, LAND_USE_AREA FROM F_PARCEL_LAND_USE"));
         }
     }
 }

@@ -80,7 +80,7 @@ namespace LorleVik.GMLParser
             {
                 // The transaction spans reading the current maximum and inserting max+1, so the
                 // new number is taken from the same snapshot it is written against.
-                IDbTransaction dbTransaction = baseManager.Connection.BeginTransaction();
+                using IDbTransaction dbTransaction = baseManager.Connection.BeginTransaction();
 
                 // An empty table makes MAX return DBNull, so numbering starts at 1.
                 addrNr = 1;

@@ -263,8 +263,7 @@ namespace LorleVik.GMLParser
                 if (!(string.IsNullOrEmpty(OFU) && string.IsNullOrEmpty(OZU)))
                 {
                     // Single quotes are doubled so the class code can sit inside the SQL literal.
-                    // The reader is not disposed here.
-                    IDataReader reader = baseManager.Connection.ExecuteReader("SELECT SOIL_QUALITY_CD FROM F_SOIL_QUALITY_DIC WHERE SOIL_QUALITY_CD = '" + OZK.Replace("'", "''") + "';");
+                    using IDataReader reader = baseManager.Connection.ExecuteReader("SELECT SOIL_QUALITY_CD FROM F_SOIL_QUALITY_DIC WHERE SOIL_QUALITY_CD = '" + OZK.Replace("'", "''") + "';");
                     if(reader.Read())
                     {
                         ParcelLandUse landUse = new ParcelLandUse(baseManager, parcelIntNum, OFU, OZU, OZK, powierzchnia);

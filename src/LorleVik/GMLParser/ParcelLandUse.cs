@@ -39,7 +39,7 @@ namespace LorleVik.GMLParser
         {
             // Everything below runs in one transaction so the shape number, any new dictionary
             // entry and the land-use row are committed together.
-            IDbTransaction dbTransaction = baseManager.Connection.BeginTransaction();
+            using IDbTransaction dbTransaction = baseManager.Connection.BeginTransaction();
 
             string strSql = string.Format(GMLParserSqls.SELECT_MAX_SHAPE_NR_FOR_PARCEL_INT_NUM, parcelIntNum);
             // Shape numbers count per parcel from 1; a parcel with shapes 1 and 2 gets 3.
