@@ -667,7 +667,7 @@ namespace LorleVik.GMLParser
                 // EGB_AdresNieruchomosci last.
                 if (addressNode == null)
                 {
-                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania", xmlNamespaceManager);
+                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
                     if (addressNode2 != null)
                     {
                         addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
@@ -724,7 +724,7 @@ namespace LorleVik.GMLParser
                 addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                 if (addressNode == null)
                 {
-                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania", xmlNamespaceManager);
+                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
                     if (addressNode2 != null)
                     {
                         addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
@@ -827,7 +827,7 @@ namespace LorleVik.GMLParser
             XmlNode addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + institutionId + "']/../..", xmlNamespaceManager);
             if (addressNode == null)
             {
-                XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania", xmlNamespaceManager);
+                XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
                 if (addressNode2 != null)
                 {
                     addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + institutionId + "']/../..", xmlNamespaceManager);
