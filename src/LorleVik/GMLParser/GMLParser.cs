@@ -1038,8 +1038,7 @@ namespace LorleVik.GMLParser
 
         /// <summary>
         /// Deletes all rows from the previous import, in this fixed order. The first failing DELETE
-        /// is logged and the rest are skipped, yet the import still continues on partly cleared
-        /// tables.
+        /// is logged and rethrown, so the rest are skipped and the import stops.
         /// </summary>
         public void cleanAllExistingData(ErrorLogger errorLogger)
         {
@@ -1060,6 +1059,7 @@ namespace LorleVik.GMLParser
             {
                 String err = ex.Message;
                 errorLogger.LogError(string.Empty, null, string.Empty, ex.Message);
+                throw;
             }
             finally
             {
