@@ -1,5 +1,4 @@
 using TalvaVo.DBManager;
-using System.IO;
 
 namespace LorleVik.GMLParser
 {
@@ -22,7 +21,7 @@ namespace LorleVik.GMLParser
             // The source and the extension are fixed, so every row logged here is marked as coming
             // from a GML file.
             string sql = string.Format(GMLParserSqls.INSERT_INTO_FX_SWDE_LOG, 
-                baseManager.StringToSql(Path.GetFileNameWithoutExtension(source)), 
+                baseManager.StringToSql(source), 
                 baseManager.StringToSql(fileName), baseManager.StringToSql(extension), 
                 baseManager.NumericToSql(parcelIntNum), baseManager.StringToSql(dzIdd), 
                 baseManager.StringToSql(description));

@@ -125,13 +125,12 @@ namespace LorleVik.GMLParser
         /// <summary>
         /// The first 8 characters of the parcel identifier select the registry unit
         /// (EGB_JednostkaEwidencyjna). A name that is found gets a trailing space and an empty one
-        /// is returned as is. municipalityType is computed but not used.
+        /// is returned as is.
         /// </summary>
         private string getMunicipalityName(string terytNr)
         {
             string municipalityTerytNr = terytNr.Substring(0, 8);
 
-            string municipalityType = municipalityTerytNr[municipalityTerytNr.Length - 1].ToString();
             XmlNode jedNode = root.SelectSingleNode("gml:featureMember/egb:EGB_JednostkaEwidencyjna[egb:idJednostkiEwid='" + municipalityTerytNr + "']", xmlNamespaceManager);
 
             string municipalityName = getNodeFieldValue(jedNode, "egb:nazwaWlasna");
@@ -158,20 +157,14 @@ namespace LorleVik.GMLParser
 
         /// <summary>
         /// All three lookups are always run, and the two other calls also set the cwd field as a
-        /// side effect that later share records read. Whichever branch is taken, the result equals
-        /// the register group from getOwnershipCdGrpRej.
+        /// side effect that later share records read. The result is the register group from
+        /// getOwnershipCdGrpRej.
         /// </summary>
         private string getOwnershipCd(XmlNode parcelNode)
         {
             string ownershipCd = getOwnershipCdGrpRej(parcelNode);
-            string ownershipCd2 = getOwnershipCdWlad(parcelNode);
-            string ownershipCd3 = getOwnershipCdRodzPrawa(parcelNode);
-            if (ownershipCd != string.Empty && ownershipCd2 != string.Empty)
-                ownershipCd = ownershipCd;
-            else if (ownershipCd != string.Empty && ownershipCd3 != string.Empty && ownershipCd2 == string.Empty)
-                ownershipCd = ownershipCd;
-            else if (ownershipCd == string.Empty)
-                ownershipCd = "";
+            getOwnershipCdWlad(parcelNode);
+            getOwnershipCdRodzPrawa(parcelNode);
             return ownershipCd;
         }
 
@@ -182,12 +175,6 @@ namespace LorleVik.GMLParser
             landRegisterNr = getSimpleId(landRegisterNr, parcelNode);
             XmlNode landRegisterNode = root.SelectSingleNode("gml:featureMember/egb:EGB_JednostkaRejestrowaGruntow/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + landRegisterNr + "']/../..", xmlNamespaceManager);
             string ownershipCd = getNodeFieldValue(landRegisterNode, "egb:grupaRejestrowa");
-            if (ownershipCd != string.Empty)
-            {
-                ownershipCd = ownershipCd;
-            }
-            if (ownershipCd == string.Empty)
-                ownershipCd = "";
             return ownershipCd;
         }
 
@@ -298,8 +285,6 @@ namespace LorleVik.GMLParser
 
                 string numerator = getNodeFieldValue(udzialNode, "egb:licznikUlamkaOkreslajacegoWartoscUdzialu");
                 string denominator = getNodeFieldValue(udzialNode, "egb:mianownikUlamkaOkreslajacegoWartoscUdzialu");
-                string numeratorHelp = "";
-                string denominatorHelp = "";
                 int numeratorInInt, denominatorInInt;
 
                 // A numerator with "M" keeps only the digits after it, and a denominator with "M"
@@ -308,8 +293,7 @@ namespace LorleVik.GMLParser
                 if (numerator.Contains("M"))
                 {
                     string number = numerator.Substring(numerator.IndexOf('M') + 1);
-                    numeratorHelp += number;
-                    int.TryParse(numeratorHelp, out numeratorInInt);
+                    int.TryParse(number, out numeratorInInt);
                 } else
                 {
                     int.TryParse(numerator, out numeratorInInt);
@@ -318,8 +302,7 @@ namespace LorleVik.GMLParser
                 if(denominator.Contains("M"))
                 {
                     string number = denominator.Substring(0, denominator.IndexOf('M'));
-                    denominatorHelp += number;
-                    int.TryParse(denominatorHelp, out denominatorInInt);
+                    int.TryParse(number, out denominatorInInt);
                 }
                 else
                 {
@@ -328,7 +311,7 @@ namespace LorleVik.GMLParser
 
                 // The share is worked out in percent as float. For example, 1/4 gives 25. A
                 // denominator of 0 gives Infinity or NaN instead of throwing.
-                float shareInLandRegister = (float) numeratorInInt / (float)denominatorInInt *(float)100.0;
+                float shareInLandRegister = (float)numeratorInInt / denominatorInInt * 100;
 
 
                 string udzialNodeId = getNodeFieldValue(udzialNode, "egb:podmiotUdzialuWlasnosci/@xlink:href");
@@ -454,7 +437,7 @@ namespace LorleVik.GMLParser
 
                 // Same percent formula as the ownership pass. A missing or unparsable denominator
                 // gives an infinite or NaN share.
-                float shareInLandRegister = (float)licznikInt / (float)mianownikInt * (float)100.0;
+                float shareInLandRegister = (float)licznikInt / mianownikInt * 100;
 
                 string udzialNodeId = getNodeFieldValue(udzialNode, "egb:podmiotUdzialuWeWladaniu/@xlink:href");
                 XmlNode podmiotNode = root.SelectSingleNode("gml:featureMember/egb:EGB_Malzenstwo[@gml:id='" + udzialNodeId + "']", xmlNamespaceManager);
@@ -766,9 +749,6 @@ namespace LorleVik.GMLParser
         {
             XmlNode groupSubjectNode = root.SelectSingleNode("gml:featureMember/egb:EGB_PodmiotGrupowy/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + groupSubjectId + "']/../..", xmlNamespaceManager);
             string name = getNodeFieldValue(groupSubjectNode, "egb:nazwaPelna");
-            string regonNr = getNodeFieldValue(groupSubjectNode, "egb:regon");
-            string administrator = "";
-            string status = getNodeFieldValue(groupSubjectNode, "egb:status");
             XmlNodeList institutionList = groupSubjectNode.SelectNodes("egb:instytucja", xmlNamespaceManager);
             XmlNodeList naturalPersonList = groupSubjectNode.SelectNodes("egb:osobaFizyczna4", xmlNamespaceManager);
             XmlNodeList marriageList = groupSubjectNode.SelectNodes("egb:malzenstwo3", xmlNamespaceManager);
@@ -888,7 +868,7 @@ namespace LorleVik.GMLParser
         /// <summary>
         /// Builds the parcel record from the TERYT parts, with the parcel number taken from index
         /// 14 onward. An area that is missing or does not parse is stored as 0. getOwnershipCd also
-        /// sets cwd as a side effect. kwNr is read but not passed on.
+        /// sets cwd as a side effect.
         /// </summary>
         private Parcel getParcel(XmlNode parcelNode)
         {
@@ -899,7 +879,6 @@ namespace LorleVik.GMLParser
             string landregisterNr = getLandRegisterNr(parcelNode);
             string dataKon = getNodeFieldValue(parcelNode, "egb:dataWyceny");
             string ownershipCd = getOwnershipCd(parcelNode);
-            string kwNr = getNodeFieldValue(parcelNode, "egb:numerKW");
             Parcel newParcel = new Parcel(baseManager, terytInfo[4], terytInfo[0], terytInfo[1], terytInfo[2], terytInfo[3], powierzchnia, landregisterNr, dataKon, ownershipCd);
 
             return newParcel;
@@ -1057,12 +1036,8 @@ namespace LorleVik.GMLParser
             }
             catch (Exception ex)
             {
-                String err = ex.Message;
                 errorLogger.LogError(string.Empty, null, string.Empty, ex.Message);
                 throw;
-            }
-            finally
-            {
             }
         }
         /// <summary>

@@ -22,8 +22,7 @@ namespace LorleVik.GMLParser
         {
             this.baseManager = baseManager;
             this.parcelIntNum = parcelIntNum;
-            this.soilQualityCd = string.Empty;
-            soilQualityCd = ozk;
+            this.soilQualityCd = ozk;
             // A doubled ofu such as "R-R" collapses to "R"; ozu is then appended unless empty or
             // equal to the last part, so ofu "R-R" with ozu "IV" gives "R-IV".
             string[] splitOfu = ofu.Split('-');
