@@ -69,7 +69,7 @@ namespace LorleVik.GMLParser
         /// </summary>
         public void SaveToDB()
         {
-            string strSql = string.Format(GMLParserSqls.SELCET_ADDR_NR_FROM_V_ADDRESS, baseManager.StringToSql(name1), baseManager.StringToSql(name2),
+            string strSql = string.Format(GMLParserSqls.SELECT_ADDR_NR_FROM_V_ADDRESS, baseManager.StringToSql(name1), baseManager.StringToSql(name2),
                     baseManager.StringToSql(place), baseManager.StringToSql(street), baseManager.StringToSql(postCd), baseManager.StringToSql(statInfo), baseManager.StringToSql(taxNr));
             object objScalar = baseManager.Connection.ExecuteScalar(strSql);
             if (objScalar != DBNull.Value && objScalar != null)

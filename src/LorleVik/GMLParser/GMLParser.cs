@@ -146,13 +146,13 @@ namespace LorleVik.GMLParser
         /// </summary>
         private string getLandRegisterNr(XmlNode parcelNode)
         {
-            string landRegisterNr = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
-            landRegisterNr = getSimpleId(landRegisterNr, parcelNode);
-            XmlNode landRegisterNode = root.SelectSingleNode("gml:featureMember/egb:EGB_JednostkaRejestrowaGruntow/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + landRegisterNr + "']/../..", xmlNamespaceManager);
-            string landregisterNr = getNodeFieldValue(landRegisterNode, "egb:idJednostkiRejestrowej");
-            if (landregisterNr != string.Empty)
-                landregisterNr = landregisterNr.Substring(14);
-            return landregisterNr;
+            string landRegisterId = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
+            landRegisterId = getSimpleId(landRegisterId, parcelNode);
+            XmlNode landRegisterNode = root.SelectSingleNode("gml:featureMember/egb:EGB_JednostkaRejestrowaGruntow/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + landRegisterId + "']/../..", xmlNamespaceManager);
+            string landRegisterNr = getNodeFieldValue(landRegisterNode, "egb:idJednostkiRejestrowej");
+            if (landRegisterNr != string.Empty)
+                landRegisterNr = landRegisterNr.Substring(14);
+            return landRegisterNr;
         }
 
         /// <summary>
@@ -171,9 +171,9 @@ namespace LorleVik.GMLParser
         //(grupaRejestrowa)
         private string getOwnershipCdGrpRej(XmlNode parcelNode)
         {
-            string landRegisterNr = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
-            landRegisterNr = getSimpleId(landRegisterNr, parcelNode);
-            XmlNode landRegisterNode = root.SelectSingleNode("gml:featureMember/egb:EGB_JednostkaRejestrowaGruntow/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + landRegisterNr + "']/../..", xmlNamespaceManager);
+            string landRegisterId = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
+            landRegisterId = getSimpleId(landRegisterId, parcelNode);
+            XmlNode landRegisterNode = root.SelectSingleNode("gml:featureMember/egb:EGB_JednostkaRejestrowaGruntow/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + landRegisterId + "']/../..", xmlNamespaceManager);
             string ownershipCd = getNodeFieldValue(landRegisterNode, "egb:grupaRejestrowa");
             return ownershipCd;
         }
@@ -181,8 +181,8 @@ namespace LorleVik.GMLParser
         //(rodzajWladania)
         private string getOwnershipCdWlad(XmlNode parcelNode)
         {
-            string landRegisterNr = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
-            XmlNode udzial = root.SelectSingleNode("gml:featureMember/egb:EGB_UdzialWeWladaniu/egb:przedmiotUdzialuWladania[@xlink:href='" + landRegisterNr + "']/..", xmlNamespaceManager);
+            string landRegisterId = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
+            XmlNode udzial = root.SelectSingleNode("gml:featureMember/egb:EGB_UdzialWeWladaniu/egb:przedmiotUdzialuWladania[@xlink:href='" + landRegisterId + "']/..", xmlNamespaceManager);
             string ownershipCd = getNodeFieldValue(udzial, "egb:rodzajWladania");
             if (ownershipCd != string.Empty)
             {
@@ -197,8 +197,8 @@ namespace LorleVik.GMLParser
         //(rodzajPrawa)
         private string getOwnershipCdRodzPrawa(XmlNode parcelNode)
         {
-            string landRegisterNr = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
-            XmlNode udzial = root.SelectSingleNode("gml:featureMember/egb:EGB_UdzialWeWlasnosci/egb:przedmiotUdzialuWlasnosci[@xlink:href='" + landRegisterNr + "']/..", xmlNamespaceManager);
+            string landRegisterId = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
+            XmlNode udzial = root.SelectSingleNode("gml:featureMember/egb:EGB_UdzialWeWlasnosci/egb:przedmiotUdzialuWlasnosci[@xlink:href='" + landRegisterId + "']/..", xmlNamespaceManager);
             string ownershipCd = getNodeFieldValue(udzial, "egb:rodzajPrawa");
             if (ownershipCd != string.Empty && ( ownershipCd == "1" || ownershipCd == "2"))
             {
@@ -274,8 +274,8 @@ namespace LorleVik.GMLParser
         /// </summary>
         private List<Address> saveAddressAndParcelParticipations(XmlNode parcelNode, int parcelIntNum, string parcelNr)
         {
-            string landRegisterNr = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
-            XmlNodeList udzialNodeList = root.SelectNodes("gml:featureMember/egb:EGB_UdzialWeWlasnosci/egb:przedmiotUdzialuWlasnosci[@xlink:href='" + landRegisterNr + "']/..", xmlNamespaceManager);
+            string landRegisterId = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
+            XmlNodeList udzialNodeList = root.SelectNodes("gml:featureMember/egb:EGB_UdzialWeWlasnosci/egb:przedmiotUdzialuWlasnosci[@xlink:href='" + landRegisterId + "']/..", xmlNamespaceManager);
 
             List<Address> savedAddresses = new List<Address>();
             foreach (XmlNode udzialNode in udzialNodeList)
@@ -420,8 +420,8 @@ namespace LorleVik.GMLParser
         /// </summary>
         private List<Address> saveAddressAndParcelParticipationsWladajacy(XmlNode parcelNode, int parcelIntNum, string parcelNr)
         {
-            string landRegisterNr = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
-            XmlNodeList udzialNodeList = root.SelectNodes("gml:featureMember/egb:EGB_UdzialWeWladaniu/egb:przedmiotUdzialuWladania[@xlink:href='" + landRegisterNr + "']/..", xmlNamespaceManager);
+            string landRegisterId = getNodeFieldValue(parcelNode, "egb:JRG2/@xlink:href");
+            XmlNodeList udzialNodeList = root.SelectNodes("gml:featureMember/egb:EGB_UdzialWeWladaniu/egb:przedmiotUdzialuWladania[@xlink:href='" + landRegisterId + "']/..", xmlNamespaceManager);
 
             List<Address> savedAddresses = new List<Address>();
             foreach (XmlNode udzialNode in udzialNodeList)
@@ -637,8 +637,8 @@ namespace LorleVik.GMLParser
             // This only checks that the file has at least one natural person. It does not check
             // that the requested person was found. With a null naturalPersonNode, getSimpleId
             // returns an empty id, so all the address lookups miss.
-            XmlNode naturalPersonNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_OsobaFizyczna", xmlNamespaceManager);
-            if (naturalPersonNode2 != null)
+            XmlNode anyNaturalPersonNode = root.SelectSingleNode("gml:featureMember/egb:EGB_OsobaFizyczna", xmlNamespaceManager);
+            if (anyNaturalPersonNode != null)
             {
                 string addressId = getNodeFieldValue(naturalPersonNode, "egb:adresZameldowania/@xlink:href");
                 if (string.IsNullOrEmpty(addressId))
@@ -650,14 +650,14 @@ namespace LorleVik.GMLParser
                 // EGB_AdresNieruchomosci last.
                 if (addressNode == null)
                 {
-                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
-                    if (addressNode2 != null)
+                    XmlNode anyAddressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
+                    if (anyAddressNode != null)
                     {
                         addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                         if (addressNode == null)
                         {
-                            XmlNode addressNode3 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
-                            if (addressNode3 != null)
+                            XmlNode anyPropertyAddressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
+                            if (anyPropertyAddressNode != null)
                             {
                                 addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                             }
@@ -698,8 +698,8 @@ namespace LorleVik.GMLParser
             string administrator = "";
             string status = getNodeFieldValue(institutionNode, "egb:status");
             XmlNode addressNode = null;
-            XmlNode institutionNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_Instytucja", xmlNamespaceManager);
-            if (institutionNode2 != null)
+            XmlNode anyInstitutionNode = root.SelectSingleNode("gml:featureMember/egb:EGB_Instytucja", xmlNamespaceManager);
+            if (anyInstitutionNode != null)
             {
                 string addressId = getNodeFieldValue(institutionNode, "egb:adresSiedziby/@xlink:href");
                 addressId = getSimpleId(addressId, institutionNode);
@@ -707,14 +707,14 @@ namespace LorleVik.GMLParser
                 addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                 if (addressNode == null)
                 {
-                    XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
-                    if (addressNode2 != null)
+                    XmlNode anyAddressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
+                    if (anyAddressNode != null)
                     {
                         addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                         if (addressNode == null)
                         {
-                            XmlNode addressNode3 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
-                            if (addressNode3 != null)
+                            XmlNode anyPropertyAddressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
+                            if (anyPropertyAddressNode != null)
                             {
                                 addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + addressId + "']/../..", xmlNamespaceManager);
                             }
@@ -807,14 +807,14 @@ namespace LorleVik.GMLParser
             XmlNode addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresPodmiotu/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + institutionId + "']/../..", xmlNamespaceManager);
             if (addressNode == null)
             {
-                XmlNode addressNode2 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
-                if (addressNode2 != null)
+                XmlNode anyAddressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania | gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
+                if (anyAddressNode != null)
                 {
                     addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresZameldowania/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + institutionId + "']/../..", xmlNamespaceManager);
                     if (addressNode == null)
                     {
-                        XmlNode addressNode3 = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
-                        if (addressNode3 != null)
+                        XmlNode anyPropertyAddressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci", xmlNamespaceManager);
+                        if (anyPropertyAddressNode != null)
                         {
                             addressNode = root.SelectSingleNode("gml:featureMember/egb:EGB_AdresNieruchomosci/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + institutionId + "']/../..", xmlNamespaceManager);
                         }
@@ -846,22 +846,22 @@ namespace LorleVik.GMLParser
         {
             XmlNode marriageNode = root.SelectSingleNode("gml:featureMember/egb:EGB_Malzenstwo/egb:idIIP/egb:EGB_IdentyfikatorIIP[egb:lokalnyId='" + marriageId + "']/../..", xmlNamespaceManager);
             List<Address> list = new List<Address>();
-            String father = getNodeFieldValue(marriageNode, "egb:osobaFizyczna2/@xlink:href");
-            father = getSimpleId(father, marriageNode);
-            String mother = getNodeFieldValue(marriageNode, "egb:osobaFizyczna3/@xlink:href");
-            mother = getSimpleId(mother, marriageNode);
-            Address fatherAddress;
-            Address motherAddress;
+            String firstSpouseId = getNodeFieldValue(marriageNode, "egb:osobaFizyczna2/@xlink:href");
+            firstSpouseId = getSimpleId(firstSpouseId, marriageNode);
+            String secondSpouseId = getNodeFieldValue(marriageNode, "egb:osobaFizyczna3/@xlink:href");
+            secondSpouseId = getSimpleId(secondSpouseId, marriageNode);
+            Address firstSpouseAddress;
+            Address secondSpouseAddress;
             try
             {
-                fatherAddress = getNaturalPersonAddress(father);
-                motherAddress = getNaturalPersonAddress(mother);
+                firstSpouseAddress = getNaturalPersonAddress(firstSpouseId);
+                secondSpouseAddress = getNaturalPersonAddress(secondSpouseId);
             } catch (InvalidInputGMLException)
             {
                 throw new InvalidInputGMLException("Nie znaleziono adresów dla małżeństwa o id: " + marriageId);
             }
-            list.Add(fatherAddress);
-            list.Add(motherAddress);
+            list.Add(firstSpouseAddress);
+            list.Add(secondSpouseAddress);
             return list;
         }
 
@@ -876,10 +876,10 @@ namespace LorleVik.GMLParser
             string[] terytInfo = getTerytInfo(parcelNr);
             float powierzchnia;
             float.TryParse(getNodeFieldValue(parcelNode, "egb:poleEwidencyjne"), NumberStyles.Float, CultureInfo.InvariantCulture,out powierzchnia);
-            string landregisterNr = getLandRegisterNr(parcelNode);
+            string landRegisterNr = getLandRegisterNr(parcelNode);
             string dataKon = getNodeFieldValue(parcelNode, "egb:dataWyceny");
             string ownershipCd = getOwnershipCd(parcelNode);
-            Parcel newParcel = new Parcel(baseManager, terytInfo[4], terytInfo[0], terytInfo[1], terytInfo[2], terytInfo[3], powierzchnia, landregisterNr, dataKon, ownershipCd);
+            Parcel newParcel = new Parcel(baseManager, terytInfo[4], terytInfo[0], terytInfo[1], terytInfo[2], terytInfo[3], powierzchnia, landRegisterNr, dataKon, ownershipCd);
 
             return newParcel;
         }
@@ -997,11 +997,11 @@ namespace LorleVik.GMLParser
 
                 // The holding pass runs after the ownership pass for every parcel. An empty result
                 // here is not logged, unlike the ownership pass.
-                List<Address> savedAddresses2 = saveAddressAndParcelParticipationsWladajacy(actNode, parcel.ParcelIntNum, parcel.ParcelNr);
-                if (savedAddresses2.Count > 0)
+                List<Address> savedHolderAddresses = saveAddressAndParcelParticipationsWladajacy(actNode, parcel.ParcelIntNum, parcel.ParcelNr);
+                if (savedHolderAddresses.Count > 0)
                 {
                     String logMessage = "Nie znalezniono adresu właściciela działki";
-                    foreach (Address address in savedAddresses2)
+                    foreach (Address address in savedHolderAddresses)
                     {
                         if (address.HasNoAddress())
                             errorLogger.LogError(gmlFile, parcel.ParcelIntNum, parcel.ParcelNr, logMessage);

@@ -66,7 +66,7 @@ namespace LorleVik.GMLParser
         /// match and would be inserted again. NAME_1 has no such pair, so a null name1 never
         /// matches an existing row.
         /// </summary>
-        public static readonly string SELCET_ADDR_NR_FROM_V_ADDRESS = @"SELECT ADDR_NR FROM V_ADDRESS
+        public static readonly string SELECT_ADDR_NR_FROM_V_ADDRESS = @"SELECT ADDR_NR FROM V_ADDRESS
             WHERE (NAME_1 = {0})
             AND (NAME_2 = {1} OR (NAME_2 IS NULL AND {1} IS NULL))
             AND (PLACE = {2} OR (PLACE IS NULL AND {2} IS NULL))
