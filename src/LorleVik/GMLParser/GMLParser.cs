@@ -877,9 +877,9 @@ namespace LorleVik.GMLParser
             float powierzchnia;
             float.TryParse(getNodeFieldValue(parcelNode, "egb:poleEwidencyjne"), NumberStyles.Float, CultureInfo.InvariantCulture,out powierzchnia);
             string landRegisterNr = getLandRegisterNr(parcelNode);
-            string dataKon = getNodeFieldValue(parcelNode, "egb:dataWyceny");
+            string dataWyceny = getNodeFieldValue(parcelNode, "egb:dataWyceny");
             string ownershipCd = getOwnershipCd(parcelNode);
-            Parcel newParcel = new Parcel(baseManager, terytInfo[4], terytInfo[0], terytInfo[1], terytInfo[2], terytInfo[3], powierzchnia, landRegisterNr, dataKon, ownershipCd);
+            Parcel newParcel = new Parcel(baseManager, terytInfo[4], terytInfo[0], terytInfo[1], terytInfo[2], terytInfo[3], powierzchnia, landRegisterNr, dataWyceny, ownershipCd);
 
             return newParcel;
         }
